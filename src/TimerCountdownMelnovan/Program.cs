@@ -194,8 +194,6 @@ namespace Timer
                 {
                     var player = new System.Media.SoundPlayer();
 
-                    var executingLocation = AppDomain.CurrentDomain.BaseDirectory;
-
 
                     player.SoundLocation = AppDomain.CurrentDomain.BaseDirectory + @"\TimerSound.wav";
 
